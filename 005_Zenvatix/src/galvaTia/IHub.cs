@@ -1,0 +1,10 @@
+namespace galvaTia
+{
+    internal interface IHub
+    {
+        /// <summary>
+        /// Items the hub does not recognise are ignored without a log entry.
+        /// </summary>
+        void AddItem(INamed item);
+    }
+}
