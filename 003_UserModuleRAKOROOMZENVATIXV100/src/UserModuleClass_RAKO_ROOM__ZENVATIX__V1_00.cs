@@ -1,25 +1,9 @@
 using System;
 using Crestron.SimplSharp;                          	// For Basic SIMPL#Pro classes
-using Crestron.SimplSharpPro;                       	// For Basic SIMPL#Pro classes
-using Crestron.SimplSharpPro.CrestronThread;        	// For Threading
-using Crestron.SimplSharpPro.Diagnostics;		    	// For System Monitor Access
-using Crestron.SimplSharpPro.DeviceSupport;         	// For Generic Device Support
-using Crestron.SimplSharpPro.EthernetCommunication; 	// For Proivde EthernetIntersiface class
-using Crestron.SimplSharp.CrestronSockets; 	        	// For TCP/UDP Socket
-using Crestron.SimplSharp.CrestronXmlElements;      	// For Athens XML interface
-using Crestron.SimplSharp.CrestronXmlElementsExtended;	// For Athens Extended XmlElement Manipulation
-using Crestron.SimplSharpPro.CrestronXmlDocuments;  	// For LINQ XmlDocument
-using Crestron.SimplSharp.CrestronXmlLinq;          	// For LINQ Support
-using Crestron.SimplSharp.CrestronXmlSerialization; 	// For LINQ Serialization Support
 
-using Crestron.SimplSharp.CrestronConfiguration;    	// For .Net 2.0 Configuration.ConfigurationManager
-using Crestron.SimplSharp.CrestronSystemIO;         	// For .Net 2.0 System.IO
-using Crestron.SimplSharp.CrestronConsole;          	// System.Console
-using Crestron.SimplSharp.CrestronAuthenticationClient; // Crestron .Net 4.0 Console/SSH Client Authentication
 
 using Crestron.Logos.SplusObjects;
 using Crestron.Logos.SplusLibrary;
-using Amib.Threading.Internal;
 
 using Zenvatix.SimplSharp.Rako;
 using Zenvatix.SimplSharp.Rako.SPlus;

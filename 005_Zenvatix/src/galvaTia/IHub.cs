@@ -6,5 +6,7 @@ namespace galvaTia
         /// Items the hub does not recognise are ignored without a log entry.
         /// </summary>
         void AddItem(INamed item);
+
+        string ParentId();
     }
 }

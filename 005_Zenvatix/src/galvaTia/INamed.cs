@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 namespace galvaTia
 {
     internal interface INamed
@@ -6,5 +9,9 @@ namespace galvaTia
         /// Implemented by the items a hub accepts through AddItem.
         /// </summary>
         void SetName(string value);
+
+        string Id();
+
+        IEnumerable<Type> AcceptsParents();
     }
 }

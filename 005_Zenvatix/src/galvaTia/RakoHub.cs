@@ -497,7 +497,7 @@ namespace galvaTia
             return bSuccess;
         }
 
-        public string GetLabel()
+        public string ParentId()
         {
             return label;
         }

@@ -84,7 +84,7 @@ namespace galvaTia
             SupportedHubTypes = a;
         }
 
-        public string GetName()
+        public string Id()
         {
             return name;
         }
@@ -93,7 +93,7 @@ namespace galvaTia
         {
             name = value;
         }
-        public IEnumerable<Type> SupportedTypes()
+        public IEnumerable<Type> AcceptsParents()
         {
             return SupportedHubTypes;
         }

@@ -97,7 +97,7 @@ namespace galvaTia
             SupportedHubTypes = a;
         }
 
-        public string GetName()
+        public string Id()
         {
             return name;
         }
@@ -107,7 +107,7 @@ namespace galvaTia
             name = value;
         }
 
-        public IEnumerable<Type> SupportedTypes()
+        public IEnumerable<Type> AcceptsParents()
         {
             return SupportedHubTypes;
         }

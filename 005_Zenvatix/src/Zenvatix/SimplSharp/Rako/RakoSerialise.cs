@@ -50,7 +50,7 @@ namespace Zenvatix.SimplSharp.Rako
             // parsing. A null json throws here, before the try.
             if (json.StartsWith("ERR"))
             {
-                galvaTia.Log.LogError("RakoSerialise", "Deserialise", "Rako Error: " + json);
+                galvaTia.Log.LogError("RakoSerialise", "Deserialise", "Rako Error: {0}", json);
                 return null;
             }
 
@@ -80,13 +80,13 @@ namespace Zenvatix.SimplSharp.Rako
                         return null;
 
                     default:
-                        galvaTia.Log.LogWarning("RakoSerialise", "Deserialise", "Rako deserialisation error: '" + ret.Name + "' is not handled: '" + json + "'");
+                        galvaTia.Log.LogWarning("RakoSerialise", "Deserialise", "Rako deserialisation error: '{0}' is not handled: '{1}'", ret.Name, json);
                         return null;
                 }
             }
             catch (Exception ex)
             {
-                galvaTia.Log.LogError("RakoSerialise", "Deserialise", "Rako deserialisation error: '" + json + "': " + ex.Message);
+                galvaTia.Log.LogError("RakoSerialise", "Deserialise", "Rako deserialisation error: '{0}': {1}", json, ex.Message);
                 return null;
             }
         }
