@@ -186,6 +186,19 @@ namespace Tests
         }
 
         [Fact]
+        public void RoomFadeAddressesTheWholeRoom()
+        {
+            Ready();
+            var room = new SPlusRakoRoom();
+            room.Initialise((ushort) _hubId, 5);
+            room.FadeUp();
+            Assert.Equal(Send("{\"room\":5,\"action\":{\"up\":true,\"command\":\"fade\"}}"), _bridge.Next());
+            room.FadeStop();
+            Assert.Equal(Send("{\"room\":5,\"action\":{\"command\":\"stop\"}}"), _bridge.Next());
+            Assert.Equal(Query, _bridge.Next());
+        }
+
+        [Fact]
         public void ChannelLevelOnAndOffAreSentScaledToEightBits()
         {
             Ready("channel c1 HUB 5 2");

@@ -83,6 +83,15 @@ namespace galvaTia
                 case RoomCommand.RecallScene:
                     SetRoomScene(roomId, ((ScenePayload) payload).Scene);
                     break;
+                case RoomCommand.FadeUp:
+                    SendChannelFade(roomId, null, ChannelCommand.FadeUp);
+                    break;
+                case RoomCommand.FadeDown:
+                    SendChannelFade(roomId, null, ChannelCommand.FadeDown);
+                    break;
+                case RoomCommand.FadeStop:
+                    SendChannelFade(roomId, null, ChannelCommand.FadeStop);
+                    break;
             }
         }
 

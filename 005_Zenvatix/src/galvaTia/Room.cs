@@ -48,8 +48,8 @@ namespace galvaTia
         }
         public void SendRoomCommand(RoomCommand action)
         {
-            // The payload is null here; the hub's handler only acts on RecallScene, so other room
-            // commands sent this way do nothing.
+            // The payload is null here; the hub sends a fade without a channel, which addresses
+            // the whole room.
             RaiseCommand(action, null);
         }
 
