@@ -53,9 +53,10 @@ namespace Example
         {
             var words = line.Split((char[]) null, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) return;
-            if (Kinds.ContainsKey(words[0]))
+            Tuple<Type, string[]> kind;
+            if (Kinds.TryGetValue(words[0], out kind))
             {
-                Load(Kinds[words[0]], words);
+                Load(kind, words);
                 return;
             }
             if (words.Length != 3) throw new ArgumentException("expected NAME SIGNAL VALUE");
@@ -84,8 +85,9 @@ namespace Example
             foreach (var field in module.GetType().GetFields(Fields))
             {
                 var output = field.GetValue(module) as SplusOutput;
+                if (output == null) continue;
                 var text = words[1] + " " + field.Name.Replace("__POUND__", "#") + "=";
-                if (output != null) output.Changed += value => _output(text + value);
+                output.Changed += value => _output(text + value);
             }
             _modules.Add(words[1], module);
             module.LogosSimplSharpInitialize();

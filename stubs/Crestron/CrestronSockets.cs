@@ -69,6 +69,7 @@ namespace Crestron.SimplSharp.CrestronSockets
         public SocketErrorCodes SendData(byte[] data, int count)
         {
             var tcp = _tcp;
+            if (tcp == null) return SocketErrorCodes.SOCKET_NOT_CONNECTED;
             try
             {
                 tcp.GetStream().Write(data, 0, count);
