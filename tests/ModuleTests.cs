@@ -119,6 +119,8 @@ namespace Tests
                 Run("h1 DEBUG push", "r1 RECALLSCENE# 3");
                 Assert.NotNull(_bridge.Next());
                 Assert.True(SpinWait.SpinUntil(() => log.ToString().Contains("Zenvatix Debug:RakoHub - QueueHandler: Sending '{\"payload\""), 2000));
+                _bridge.Write("{\"name\":\"error\",\"payload\":{\"message\":\"Cannot read {\"}}\n" + Feedback(49, ",\"scene\":2"));
+                Assert.True(Saw("r1 CURRENTSCENE#=2"));
                 Run("h1 DEBUG release", "r1 RECALLSCENE# 4");
                 Assert.NotNull(_bridge.Next());
                 Thread.Sleep(300);

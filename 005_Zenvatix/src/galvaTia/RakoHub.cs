@@ -184,8 +184,8 @@ namespace galvaTia
 
         public void Connect()
         {
-            // The heartbeat timer is created before connecting because the queue worker resets it
-            // after each successful send.
+            // The heartbeat starts before connecting; the queue worker restarts it after each
+            // successful send.
             commandQueue.Clear();
             SendHeartBeat();
             client.ConnectToServer();
@@ -322,7 +322,7 @@ namespace galvaTia
                             var r = json as Zenvatix.SimplSharp.Rako.RakoHttp.RakoError;
                             if (r.Payload != null)
                             {
-                                Log.LogDebugIf(IsDebugLogging(), "RakoHub", "DataHandler", "Error: '" + r.Payload.Message + "'");
+                                Log.LogDebugIf(IsDebugLogging(), "RakoHub", "DataHandler", "Error: '{0}'", r.Payload.Message);
                             }
                             else
                             {
@@ -742,7 +742,7 @@ namespace galvaTia
                         // Restart the heartbeat
                         if (err2 == SocketErrorCodes.SOCKET_OK)
                         {
-                            heartbeatTimer.Reset(10000, 10000);
+                            SendHeartBeat();
                         }
                     }
                     else

@@ -60,13 +60,9 @@ namespace galvaTia
 			}
 		}
 
-		/// <summary>
-		/// Hash codes are per instance while Equals compares values, so equal items can hash
-		/// differently; hashed collections will not treat them as duplicates.
-		/// </summary>
 		override public int GetHashCode()
 		{
-			return base.GetHashCode();
+			return this.Row ^ (this.Column << 16);
 		}
 
 		override public string ToString()
@@ -99,7 +95,7 @@ namespace galvaTia
 
 		override public int GetHashCode()
 		{
-			return base.GetHashCode();
+			return 0;
 		}
 
 		override public string ToString()
@@ -141,7 +137,7 @@ namespace galvaTia
 
 		override public int GetHashCode()
 		{
-			return base.GetHashCode();
+			return this.RoomId;
 		}
 
 		override public string ToString()
