@@ -15,10 +15,10 @@ namespace galvaTia
 		int _g;
 		int _b;
 		int _l;
-		static List<Type> _classTypes;
+		static List<Type> _supportedHubTypes;
 		int _room;
 		int _channel;
-		bool _enabled;
+		bool _isRgb;
 		ChannelCommandHandler _sendCommand;
 		IntegerDelegate _updateLevel;
 		FourIntegerDelegate _updateRgb;
@@ -28,9 +28,9 @@ namespace galvaTia
 		/// Registration happens last in the constructor, so every field is set before the registry
 		/// may link the channel to a hub.
 		/// </summary>
-		public Channel(int hubId, int room, int channel, bool enabled)
+		public Channel(int hubId, int room, int channel, bool isRgb)
 		{
-			this.SetEnabled(enabled);
+			this.SetIsRgb(isRgb);
 			// The hub id becomes this channel's Id(), which the registry matches against a hub's
 			// ParentId().
 			this.SetName(hubId.ToString());
@@ -47,7 +47,7 @@ namespace galvaTia
 			var t = new List<Type>();
 			t.Add(typeof(RakoHub));
 
-			_classTypes = t;
+			_supportedHubTypes = t;
 		}
 
 		public int GetRoomNumber()
@@ -70,14 +70,14 @@ namespace galvaTia
 			this._channel = channel;
 		}
 
-		public bool GetEnabled()
+		public bool IsRgb()
 		{
-			return this._enabled;
+			return this._isRgb;
 		}
 
-		public void SetEnabled(bool enabled)
+		public void SetIsRgb(bool isRgb)
 		{
-			this._enabled = enabled;
+			this._isRgb = isRgb;
 		}
 		public void SetLevel(int level)
 		{
@@ -144,25 +144,23 @@ namespace galvaTia
 			this._updateRgb = rgb;
 		}
 
-		public void RaiseFourValues(int wasR, int wasG, int wasB, int wasL)
+		public void RaiseFourValues(int r, int g, int b, int l)
 		{
 			var updateRgb = GetFourValueHandler();
 
 			if (updateRgb != null)
 			{
-				updateRgb(wasR, wasG, wasB, wasL);
+				updateRgb(r, g, b, l);
 			}
 		}
 
 		/// <summary>
-		/// c selects the component: 0 red, 1 green, 2 blue, 3 level. Other values change nothing,
+		/// component selects the value: 0 red, 1 green, 2 blue, 3 level. Other values change nothing,
 		/// but all four values are still reported.
 		/// </summary>
-		public void SetValue(int c, int level)
+		public void SetValue(int component, int level)
 		{
-			int i = c;
-
-			switch (i)
+			switch (component)
 			{
 				case 0: //Red
 					this._r = level;
@@ -191,7 +189,7 @@ namespace galvaTia
 
 		public void SetName(string id) { this._id = id; }
 
-		public IEnumerable<Type> AcceptsParents() { return _classTypes; }
+		public IEnumerable<Type> AcceptsParents() { return _supportedHubTypes; }
 
 		public delegate void ChannelCommandHandler(int room, int channel, ChannelCommand command, ChannelPayload payload);
 

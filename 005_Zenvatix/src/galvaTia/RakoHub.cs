@@ -393,15 +393,15 @@ namespace galvaTia
             var channel = FindChannel(roomId, channelId);
             if (channel != null)
             {
-                if (channel.GetEnabled())
+                if (channel.IsRgb())
                 {
-                    // An enabled channel covers four consecutive numbers, so the offset picks the
+                    // An RGB channel covers four consecutive numbers, so the offset picks the
                     // slot: base 5 with feedback for 7 gives slot 2.
                     channel.SetValue(channelId - channel.GetChannelNumber(), level);
                 }
                 else
                 {
-                    // A disabled channel matches one number only and gets the level directly.
+                    // Any other channel matches one number only and gets the level directly.
                     channel.RaiseLevel(level);
                 }
             }
@@ -525,9 +525,9 @@ namespace galvaTia
                     continue;
                 }
 
-                if (m.GetEnabled())
+                if (m.IsRgb())
                 {
-                    // An enabled channel owns the range base to base + 3 in its room; this also
+                    // An RGB channel owns the range base to base + 3 in its room; this also
                     // makes an overlapping channel count as a duplicate in AddItem.
                     if (channel >= m.GetChannelNumber() && channel < m.GetChannelNumber() + 4)
                     {
