@@ -657,7 +657,7 @@ namespace galvaTia
             {
                 var i = (ChannelPollItem) item;
                 // Channel polls ask for the whole room's state, since levels come back per room.
-                RequestRoomScene(i.Row);
+                RequestRoomScene(i.Room);
             } 
         }
 

@@ -32,19 +32,19 @@ namespace galvaTia
 	/// </summary>
 	internal sealed class ChannelPollItem : PollItemBase
 	{
-		public int Row;
-		public int Column;
+		public int Room;
+		public int Channel;
 
-		public ChannelPollItem(int row, int column)
+		public ChannelPollItem(int room, int channel)
 		{
-			this.Row = row;
-			this.Column = column;
+			this.Room = room;
+			this.Channel = channel;
 		}
 
 		override public bool IsValid()
 		{
-			// Row or column 0 marks an unset item, so both must be non-zero.
-			return this.Row != 0 && this.Column != 0;
+			// Room or channel 0 marks an unset item, so both must be non-zero.
+			return this.Room != 0 && this.Channel != 0;
 		}
 
 		override public bool Equals(object obj)
@@ -52,7 +52,7 @@ namespace galvaTia
 			if (obj is ChannelPollItem)
 			{
 				var pc = obj as ChannelPollItem;
-				return (this.Row == pc.Row && this.Column == pc.Column);
+				return (this.Room == pc.Room && this.Channel == pc.Channel);
 			}
 			else
 			{
@@ -62,12 +62,12 @@ namespace galvaTia
 
 		override public int GetHashCode()
 		{
-			return this.Row ^ (this.Column << 16);
+			return this.Room ^ (this.Channel << 16);
 		}
 
 		override public string ToString()
 		{
-			return string.Format("Channel: R:{0}, C:{1}", this.Row, this.Column);
+			return string.Format("Channel: R:{0}, C:{1}", this.Room, this.Channel);
 		}
 
 	}
