@@ -18,11 +18,11 @@ namespace galvaTia
         private IntegerDelegate fadeHandler;
         private string name;
 
-        public RakoKeypad(int Id, int Number)
+        public RakoKeypad(int hubId, int roomId)
         {
-            // Id becomes the name and Number becomes the room id used for matching.
-            SetName(Id.ToString());
-            SetRoomId(Number);
+            // The hub id becomes the name and the room id is used for matching.
+            SetName(hubId.ToString());
+            SetRoomId(roomId);
             RegistryHolder.Registry.Register(this);
         }
 
@@ -31,9 +31,9 @@ namespace galvaTia
             return roomId;
         }
 
-        private void SetRoomId(int Id)
+        private void SetRoomId(int roomId)
         {
-            roomId = Id;
+            this.roomId = roomId;
         }
 
         public IntegerDelegate GetButtonHandler()

@@ -24,27 +24,27 @@ namespace galvaTia
             return roomId;
         }
 
-        public RakoRoom(int Id, int Number)
+        public RakoRoom(int hubId, int roomId)
         {
-            SetName(Id.ToString());
-            SetRoomId(Number);
+            SetName(hubId.ToString());
+            SetRoomId(roomId);
             RegistryHolder.Registry.Register(this);
         }
 
-        private void SetRoomId(int Id)
+        private void SetRoomId(int roomId)
         {
-            roomId = Id;
+            this.roomId = roomId;
         }
 
-        public void RecallScene(int BankNumber)
+        public void RecallScene(int scene)
         {
             // Scenes 0 to 16 inclusive are accepted; anything else is logged and not sent.
-            if (BankNumber < 0 || BankNumber > 16)
+            if (scene < 0 || scene > 16)
             {
-                Log.LogError("RakoRoom", "RecallScene", "The scene index is out of range (0 <= idx <= 16): {0}", BankNumber);
+                Log.LogError("RakoRoom", "RecallScene", "The scene index is out of range (0 <= idx <= 16): {0}", scene);
                 return;
             }
-            RaiseCommand(RoomCommand.RecallScene, new ScenePayload(BankNumber));
+            RaiseCommand(RoomCommand.RecallScene, new ScenePayload(scene));
         }
         public void SendRoomCommand(RoomCommand action)
         {
