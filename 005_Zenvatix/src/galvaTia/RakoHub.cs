@@ -6,7 +6,7 @@ using Zenvatix.SimplSharp.Rako;
 using Zenvatix.SimplSharp.Rako.Enums;
 using galvaTia;
 using Newtonsoft.Json;
-using HttpRequest = Zenvatix.SimplSharp.Rako.RakoHttp.RakoApiBase;
+using Zenvatix.SimplSharp.Rako.RakoHttp;
 using RakoSerialise = Zenvatix.SimplSharp.Rako.RakoSerialise;
 
 namespace galvaTia
@@ -42,7 +42,7 @@ namespace galvaTia
         private bool debugLogging;
         private Action<bool> connectionChangedHandler;
         private Action<bool> activityHandler;
-        private string label;
+        private string uniqueId;
         private bool commsEstablished;
         private bool queueRunning;
         /// <summary>
@@ -55,12 +55,12 @@ namespace galvaTia
         /// Order matters: the trial check sets licensed before the queue worker starts, because the
         /// worker loop exits at once when licensed is false.
         /// </summary>
-        public RakoHub(string Interface, string Trial, ushort Port)
+        public RakoHub(string address, string Trial, ushort uniqueId)
         {
-            SetLabel(Port.ToString());
+            SetUniqueId(uniqueId.ToString());
             RegistryHolder.Registry.Register(this);
             CreateTrial(Trial);
-            CreateTcpClient(Interface);
+            CreateTcpClient(address);
             CrestronInvoke.BeginInvoke(QueueHandler);
             // Created with a -1 due time so it stays idle until CreateFeedback arms it with Reset.
             feedbackTimer = new CTimer(OnFeedbackTimer, -1);
@@ -133,9 +133,9 @@ namespace galvaTia
             CreateFeedback(roomid);
         }
 
-        public void SendChannelFade(int roomid, int? idx, ChannelCommand fade)
+        public void SendChannelFade(int roomid, int? channelid, ChannelCommand fade)
         {
-            Enqueue(new TextValue(RakoSerialise.Serialise(new Zenvatix.SimplSharp.Rako.RakoHttp.RakoChannelFade(roomid, idx, fade))));
+            Enqueue(new TextValue(RakoSerialise.Serialise(new Zenvatix.SimplSharp.Rako.RakoHttp.RakoChannelFade(roomid, channelid, fade))));
 
             // After a fade stops the final level is unknown, so the room state is asked for
             // straight away.
@@ -152,9 +152,9 @@ namespace galvaTia
             CreateFeedback(roomid);
         }
 
-        public void SetLevel(int roomid, int channelid, int w)
+        public void SetLevel(int roomid, int channelid, int level)
         {
-            Enqueue(new TextValue(RakoSerialise.Serialise(new Zenvatix.SimplSharp.Rako.RakoHttp.RakoSetLevel(roomid, channelid, w))));
+            Enqueue(new TextValue(RakoSerialise.Serialise(new Zenvatix.SimplSharp.Rako.RakoHttp.RakoSetLevel(roomid, channelid, level))));
 
             CreateFeedback(roomid);
         }
@@ -175,10 +175,10 @@ namespace galvaTia
             RequestRoomScene(feedbackRoomId);
         }
 
-        private void CreateTcpClient(string Interface)
+        private void CreateTcpClient(string address)
         {
-            // Port 9762 is fixed; the constructor's Port argument is used only as the label.
-            client = new TCPClient(Interface, 9762, 4096);
+            // Port 9762 is fixed; the constructor's uniqueId argument only names the hub.
+            client = new TCPClient(address, 9762, 4096);
             client.SocketStatusChange += OnSocketStatusChange;
         }
 
@@ -233,17 +233,17 @@ namespace galvaTia
             return connectionChangedHandler;
         }
 
-        public void SetConnectionChangedHandler(Action<bool> OnSocketStatusChanged)
+        public void SetConnectionChangedHandler(Action<bool> handler)
         {
-            connectionChangedHandler = OnSocketStatusChanged;
+            connectionChangedHandler = handler;
         }
 
-        private void RaiseConnectionChanged(bool Connected)
+        private void RaiseConnectionChanged(bool isConnected)
         {
             var a = GetConnectionChangedHandler();
             if (a != null)
             {
-                a(Connected);
+                a(isConnected);
             }
         }
 
@@ -252,9 +252,9 @@ namespace galvaTia
             return activityHandler;
         }
 
-        public void SetActivityHandler(Action<bool> OnFeedbackStatusChanged)
+        public void SetActivityHandler(Action<bool> handler)
         {
-            activityHandler = OnFeedbackStatusChanged;
+            activityHandler = handler;
         }
 
         private void RaiseActivity(bool active)
@@ -274,7 +274,7 @@ namespace galvaTia
             if (numBytes > 0)
             {
                 // Process all the possible data recieved 
-                if (bufferLength + numBytes >= 4096)
+                if (bufferLength + numBytes >= buffer.Length)
                 {
                     Log.LogDebugIf(IsDebugLogging(), "RakoHub", "DataHandler", "Buffer overflow! Discarding old buffer");
                     bufferLength = 0;
@@ -283,7 +283,7 @@ namespace galvaTia
                 Array.Copy(client.IncomingDataBuffer, 0, buffer, bufferLength, numBytes);
                 bufferLength += (ushort) numBytes;
 
-                HttpRequest json;
+                RakoApiBase json;
                 // Several complete lines can arrive in one chunk, so extraction repeats until no
                 // LF remains.
                 while (ExtractMessage(buffer, ref bufferLength, out json))
@@ -453,9 +453,8 @@ namespace galvaTia
             return -1;
         }
 
-        private bool ExtractMessage(byte[] readBuffer, ref ushort length, out HttpRequest data)
+        private bool ExtractMessage(byte[] readBuffer, ref ushort length, out RakoApiBase data)
         {
-            bool bSuccess;
             string strBuffer;
 
             if (length == 0)
@@ -483,15 +482,14 @@ namespace galvaTia
                 strBuffer = System.Text.Encoding.UTF8.GetString(readBuffer, 0, nIndex).Trim();
 
                 // Remove from input buffer
-                length = (ushort) (length - (ushort) nIndex);
+                length = (ushort) (length - nIndex);
                 // Shifts the remaining bytes to the front so the next line always starts at index
                 // 0.
                 Array.Copy(readBuffer, nIndex, readBuffer, 0, length);
 
                 Log.LogDebugIf(IsDebugLogging(), "RakoHub", "ExtractMessage", "Incomming '{0}'", strBuffer);
 
-                data = (HttpRequest) RakoSerialise.Deserialise(strBuffer);
-                bSuccess = true;
+                data = RakoSerialise.Deserialise(strBuffer);
             }
             catch (Exception ex)
             {
@@ -503,24 +501,24 @@ namespace galvaTia
                 return false;
             }
 
-            return bSuccess;
+            return true;
         }
 
         public string ParentId()
         {
-            return label;
+            return uniqueId;
         }
 
-        public void SetLabel(string value)
+        public void SetUniqueId(string value)
         {
-            label = value;
+            uniqueId = value;
         }
 
-        private Channel FindChannel(int id, int channel)
+        private Channel FindChannel(int roomId, int channel)
         {
             foreach (var m in channels)
             {
-                if (m.GetRoomNumber() != id)
+                if (m.GetRoomNumber() != roomId)
                 {
                     continue;
                 }
@@ -661,14 +659,14 @@ namespace galvaTia
             } 
         }
 
-        public bool TryAddPollItem(PollItemBase feedback)
+        public bool TryAddPollItem(PollItemBase item)
         {
             try
             {
                 pollLock.Enter();
-                if (!pollItems.Contains(feedback) && feedback.IsValid())
+                if (!pollItems.Contains(item) && item.IsValid())
                 {
-                    pollItems.Add(feedback);
+                    pollItems.Add(item);
                     return true;
                 }
             }
@@ -679,14 +677,14 @@ namespace galvaTia
             return false;
         }
 
-        public bool TryRemovePollItem(PollItemBase feedback)
+        public bool TryRemovePollItem(PollItemBase item)
         {
             try
             {
                 pollLock.Enter();
-                if (pollItems.Contains(feedback))
+                if (pollItems.Contains(item))
                 {
-                    pollItems.Remove(feedback);
+                    pollItems.Remove(item);
                     return true;
                 }
             }
