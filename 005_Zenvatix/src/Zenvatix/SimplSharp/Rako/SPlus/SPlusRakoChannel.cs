@@ -22,11 +22,11 @@ namespace Zenvatix.SimplSharp.Rako.SPlus
         /// Last 8-bit values passed up, used to drop repeats; since they start at 0, a first report
         /// of 0 is not passed on.
         /// </summary>
-        private int _channelMult = 0;
-        private int _rgbRedMult = 0;
-        private int _rgbGreenMult = 0;
-        private int _rgbBlueMult = 0;
-        private int _rgbWhiteMult = 0;
+        private int _reportedLevel = 0;
+        private int _reportedRed = 0;
+        private int _reportedGreen = 0;
+        private int _reportedBlue = 0;
+        private int _reportedWhite = 0;
 
         private SPlusIntegerDelegate _funcChannelUpdate;
         private SPlusFourIntegerDelegate _funcRgbUpdate;
@@ -45,9 +45,9 @@ namespace Zenvatix.SimplSharp.Rako.SPlus
             SPlusIntegerDelegate funcUpdate = this.ChannelUpdate;
             // With no handler attached the value is not stored, so the first report after a
             // handler is attached still gets through.
-            if (funcUpdate != null && value != _channelMult)
+            if (funcUpdate != null && value != _reportedLevel)
             {
-                _channelMult = value;
+                _reportedLevel = value;
                 funcUpdate((ushort)(value * 0xFFFF / 0xFF));
             }
         }
@@ -62,12 +62,12 @@ namespace Zenvatix.SimplSharp.Rako.SPlus
             SPlusFourIntegerDelegate funcUpdate = this.RgbUpdate;
             if (funcUpdate != null)
             {
-                if (red != _rgbRedMult || green != _rgbGreenMult || blue != _rgbBlueMult || white != _rgbWhiteMult)
+                if (red != _reportedRed || green != _reportedGreen || blue != _reportedBlue || white != _reportedWhite)
                 {
-                    _rgbRedMult = red;
-                    _rgbGreenMult = green;
-                    _rgbBlueMult = blue;
-                    _rgbWhiteMult = white;
+                    _reportedRed = red;
+                    _reportedGreen = green;
+                    _reportedBlue = blue;
+                    _reportedWhite = white;
                     funcUpdate((ushort)(red * 0xFFFF / 0xFF), (ushort)(green * 0xFFFF / 0xFF), (ushort)(blue * 0xFFFF / 0xFF), (ushort)(white * 0xFFFF / 0xFF));
                 }
             }

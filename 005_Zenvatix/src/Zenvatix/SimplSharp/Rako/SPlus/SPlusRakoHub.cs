@@ -70,10 +70,10 @@ namespace Zenvatix.SimplSharp.Rako.SPlus
 
 			// The delegate is copied to a local first, so a handler cleared between the null check
 			// and the call cannot cause a null call.
-			SPlusIntegerDelegate cchh = ConnectionChanged;
+			SPlusIntegerDelegate connectionChanged = ConnectionChanged;
 
-			if (cchh != null) 
-				cchh((ushort)(connected ? 1 : 0));
+			if (connectionChanged != null) 
+				connectionChanged((ushort)(connected ? 1 : 0));
 		}
 
 
