@@ -443,9 +443,9 @@ namespace galvaTia
             // valid bytes.
             for (var x = start; x <= len; x++)
             {
-                foreach (var @char in chars)
+                foreach (var terminator in chars)
                 {
-                    if (data[x] == @char)
+                    if (data[x] == terminator)
                         return x;
                 }
             }
