@@ -130,11 +130,11 @@ namespace galvaTia
 			// id.
 			if (o is IHub && o is INamed)
 			{
-				var oo = o as IHub;
+				var hub = o as IHub;
 				var child = o as INamed;
-				if (oo.ParentId() == child.Id())
+				if (hub.ParentId() == child.Id())
 				{
-					throw new ArgumentException(string.Format("A child cannot be it's own parent! {0} (Id = '{1}')", o.GetType().Name, oo.ParentId()));
+					throw new ArgumentException(string.Format("A child cannot be it's own parent! {0} (Id = '{1}')", o.GetType().Name, hub.ParentId()));
 				}
 			}
 
